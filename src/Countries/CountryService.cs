@@ -1,11 +1,11 @@
 #region Reference
-using CapitalBookAdminDataLayer;
-using CapitalBookAdminModels.DatabaseModels;
-using CapitalBookAdminModels.ResponseModel;
-using CapitalBookAdminModels.UtilityModel;
-using CapitalBookAdminUtility.EncryptDecrypt;
-using CapitalBookAdminUtility.Email;
-using CapitalBookAdminUtility.StaticMessages;
+using ZenviVexAdminDataLayer;
+using ZenviVexAdminModels.DatabaseModels;
+using ZenviVexAdminModels.ResponseModel;
+using ZenviVexAdminModels.UtilityModel;
+using ZenviVexAdminUtility.EncryptDecrypt;
+using ZenviVexAdminUtility.Email;
+using ZenviVexAdminUtility.StaticMessages;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
@@ -17,7 +17,7 @@ using System.Collections.Generic;
 
 namespace FenriLor.Countries
 {
-    using Countries = CapitalBookAdminModels.DatabaseModels.Countries;
+    using Countries = ZenviVexAdminModels.DatabaseModels.Countries;
 
     /// <summary>
     /// Serves the country reference data with the same response conventions as the currency

@@ -1,11 +1,11 @@
 #region Reference
-using CapitalBookAdminDataLayer;
-using CapitalBookAdminModels.DatabaseModels;
-using CapitalBookAdminModels.ResponseModel;
-using CapitalBookAdminModels.UtilityModel;
-using CapitalBookAdminUtility.EncryptDecrypt;
-using CapitalBookAdminUtility.Email;
-using CapitalBookAdminUtility.StaticMessages;
+using ZenviVexAdminDataLayer;
+using ZenviVexAdminModels.DatabaseModels;
+using ZenviVexAdminModels.ResponseModel;
+using ZenviVexAdminModels.UtilityModel;
+using ZenviVexAdminUtility.EncryptDecrypt;
+using ZenviVexAdminUtility.Email;
+using ZenviVexAdminUtility.StaticMessages;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
@@ -17,7 +17,7 @@ using System.Collections.Generic;
 
 namespace FenriLor.Currencies
 {
-    using Currencies = CapitalBookAdminModels.DatabaseModels.Currencies;
+    using Currencies = ZenviVexAdminModels.DatabaseModels.Currencies;
 
     /// <summary>
     /// Serves the currency reference data. Every method returns the shared ResponseModel serialized

@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography;
-using CapitalBookAdminDataLayer;
-using CapitalBookAdminModels.DatabaseModels;
-using CapitalBookAdminUtility.EncryptDecrypt;
-using CapitalBookAdminModels.ResponseModel;
+using ZenviVexAdminDataLayer;
+using ZenviVexAdminModels.DatabaseModels;
+using ZenviVexAdminUtility.EncryptDecrypt;
+using ZenviVexAdminModels.ResponseModel;
 using Newtonsoft.Json;
-using CapitalBookAdminUtility.StaticMessages;
-using CapitalBookAdminUtility.Email;
+using ZenviVexAdminUtility.StaticMessages;
+using ZenviVexAdminUtility.Email;
 using Microsoft.Extensions.Options;
-using CapitalBookAdminModels.UtilityModel;
-using CapitalBookAdminModels.EmailModel;
+using ZenviVexAdminModels.UtilityModel;
+using ZenviVexAdminModels.EmailModel;
 
 namespace FenriLor.Login
 {

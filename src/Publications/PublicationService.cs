@@ -1,10 +1,7 @@
 using ZenviVexAdminDataLayer;
-using ZenviVexAdminModels;
 using ZenviVexAdminModels.DatabaseModels;
-using ZenviVexAdminModels.ExtraModels;
 using ZenviVexAdminModels.ResponseModel;
 using ZenviVexAdminModels.UtilityModel;
-using ZenviVexAdminUtility;
 using ZenviVexAdminUtility.EncryptDecrypt;
 using ZenviVexAdminUtility.Email;
 using ZenviVexAdminUtility.StaticMessages;

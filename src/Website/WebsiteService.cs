@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 
 namespace FenriLor.Website
 {
+    using Books = ZenviVexAdminModels.DatabaseModels.Books;
 
     public class WebsiteService : IWebsite
     {
