@@ -8,20 +8,8 @@ namespace FenriLor.Tests
 {
     public class BookTests : Harness
     {
-        private long author, publication, subject, currency;
-
-        private async Task Catalogue()
-        {
-            author = await Author("Premchand");
-            publication = await Publication("Rajkamal");
-            subject = await Subject("Fiction");
-            currency = await Currency("Rupee", "INR");
-        }
-
         private Task<string> Update(long id, string title, string isbn, long authorId) =>
             Books.Update(id, 1, title, publication, subject, isbn, authorId, 20m, currency, 2021, "alt", "", false, false, false, false, "", "", "", "", true, 1, 1);
-
-        private static string[] Names(JToken books) => books.Select(p => (string)p["Name"]).ToArray();
 
         [Fact]
         public async Task ManageBooks()

@@ -86,6 +86,19 @@ namespace FenriLor.Tests
             Assert.Equal(message, (string)response["ErrorMessage"]);
         }
 
+        protected long author, publication, subject, currency;
+
+        /// <summary>
+        /// Adds one author, publication, subject and currency for the books of a test.
+        /// </summary>
+        protected async Task Catalogue()
+        {
+            author = await Author("Premchand");
+            publication = await Publication("Rajkamal");
+            subject = await Subject("Fiction");
+            currency = await Currency("Rupee", "INR");
+        }
+
         public async Task<long> Author(string name, bool isActive = true) =>
             (long)Ok(await Authors.Add(name, name, "", "", 1, "", "", "", "", isActive, 1))["AuthorId"];
 
@@ -114,6 +127,8 @@ namespace FenriLor.Tests
                 flags.Contains("bestseller"), flags.Contains("upcoming"), flags.Contains("latest"), flags.Contains("exclusive"),
                 "", "", "", "", !flags.Contains("inactive"), 1))["BookId"];
         }
+
+        public static string[] Names(JToken books) => books.Select(p => (string)p["Name"]).ToArray();
 
         /// <summary>
         /// Waits until the SMTP server holds count mails, and returns them.

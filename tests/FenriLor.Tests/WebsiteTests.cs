@@ -7,20 +7,8 @@ namespace FenriLor.Tests
 {
     public class WebsiteTests : Harness
     {
-        private long author, publication, subject, currency;
-
-        private async Task Catalogue()
-        {
-            author = await Author("Premchand");
-            publication = await Publication("Rajkamal");
-            subject = await Subject("Fiction");
-            currency = await Currency("Rupee", "INR");
-        }
-
         private Task<long> Book(string title, string flags = "", int bookType = 1) =>
             Book(title, title, author, publication, subject, currency, bookType, flags);
-
-        private static string[] Names(JToken books) => books.Select(p => (string)p["Name"]).ToArray();
 
         [Fact]
         public async Task HomePageListsBestSellersLatestAndUpcomingAndExclusive()
