@@ -25,11 +25,10 @@ namespace FenriLor.Auhtors
         private readonly IEmailService _EmailService;
         private WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// One ResponseModel is kept per service instance and is never reset, so a second call on
-        /// the same instance can return fields left over from the first, such as Data from an
-        /// earlier success.
+        /// Each call starts with a new ResponseModel, so an answer carries nothing left over from an
+        /// earlier call on the same instance.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         public AuthorService(DatabaseContext DatabaseContext, IEncrypDecrypt Encrypt, IEmailService EmailService, IOptions<WebLinkConfiguration> Weblinks)
         {
             _context = DatabaseContext;
@@ -44,6 +43,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> Add(string name, string imageAlt, string description, string expertise, long experience, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // This name check is not limited to valid authors, so a soft-deleted author still
@@ -98,6 +98,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> Delete(long Id, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // FindAsync can still return null after this check if the row is removed in
@@ -146,6 +147,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 var response = await _context.Authors.FindAsync(Id);
@@ -172,6 +174,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> GetAuthorIdByName(string AuthorName)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 var authorId = await _context.Authors.Where(p => p.Name == AuthorName).Select(p => p.AuthorId).FirstOrDefaultAsync();
@@ -199,6 +202,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The count and the list are two separate queries, so the list can differ from
@@ -227,6 +231,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> MapFileUrl(long Id, string FileUrl)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 var result = await _context.Authors.FindAsync(Id);
@@ -267,6 +272,7 @@ namespace FenriLor.Auhtors
         /// </summary>
         public async Task<string> Update(long Id, string name, string imageAlt, string description, string expertise, long experience, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 if (await _context.Authors.AnyAsync(p => p.Name == name && p.AuthorId!=Id))
@@ -290,9 +296,7 @@ namespace FenriLor.Auhtors
                         response.MetaTags = metaTags;
                         response.IsActive = isActive;
                         response.ModifiedBy = registrationId;
-                        // This uses local time, while Add, Delete and MapFileUrl stamp their dates
-                        // in UTC.
-                        response.ModifiedDate = DateTime.Now;
+                        response.ModifiedDate = DateTime.UtcNow;
                         _context.Update(response);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {

@@ -27,11 +27,10 @@ namespace FenriLor.Books
         private readonly IEmailService _EmailService;
         private WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// This single response object is a field, so it is reused by every call on the same
-        /// service instance. Values set by an earlier call, such as Data, stay in place unless the
-        /// current call overwrites them.
+        /// Each call starts with a new response object, so values set by an earlier call on the
+        /// same service instance, such as Data, do not reach the current answer.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
 
         public BookService(DatabaseContext DatabaseContext, IEncrypDecrypt Encrypt, IEmailService EmailService, IOptions<WebLinkConfiguration> Weblinks)
         {
@@ -46,12 +45,13 @@ namespace FenriLor.Books
             long currencyId, int year, string? imageAlt, string? description, bool isbestSeller, bool isUpcoming, bool isLatest, bool isExclusive, 
             string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // A book counts as a duplicate only when ISBN, subject, title, type and author all
-                // match. Changing any one of them allows the insert. This check does not filter on
-                // IsValid, so soft-deleted books still block a new one with the same values.
-                if (await _context.Books.AnyAsync(p => p.ISBN == isbn && p.SubjectId == subjectId && p.Name == title && p.BookType == bookType
+                // match. Changing any one of them allows the insert. Soft-deleted books do not
+                // count, as in Update's check.
+                if (await _context.Books.AnyAsync(p => p.IsValid == true && p.ISBN == isbn && p.SubjectId == subjectId && p.Name == title && p.BookType == bookType
                  && p.AuthorId == authorId))
                 {
                     ResponseMessage.IsSuccess = false;
@@ -115,6 +115,7 @@ namespace FenriLor.Books
 
         public async Task<string> Delete(long Id, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The existence check does not look at IsValid, so deleting an already deleted
@@ -133,8 +134,8 @@ namespace FenriLor.Books
                     if (obj != null)
                     {
                         // This is a soft delete: the row stays and only IsValid is cleared.
-                        // Lookups and lists that filter on IsValid stop returning it, but Add's
-                        // duplicate check still sees it.
+                        // Lookups, lists and the duplicate checks that filter on IsValid stop
+                        // returning it.
                         obj.IsValid = false;
                         obj.ModifiedBy = registrationId;
                         obj.ModifiedDate = DateTime.UtcNow;
@@ -166,6 +167,7 @@ namespace FenriLor.Books
         }
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // Only books that have not been soft-deleted are returned, together with their
@@ -196,6 +198,7 @@ namespace FenriLor.Books
         }
         public async Task<string> GetBookDetailsByISBN(string isbn, int bookType, string bookName, long subjectId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // All four values must match exactly, and soft-deleted books are skipped. No
@@ -224,12 +227,12 @@ namespace FenriLor.Books
 
         public async Task<string> List(int BookType)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
-                // The count includes inactive books, but the list below keeps only active ones. A
-                // type whose valid books are all inactive therefore returns success with an empty
-                // list.
-                if (await _context.Books.CountAsync(p => p.IsValid == true && p.BookType == BookType) > 0)
+                // The count uses the same filter as the list, so a type whose valid books are all
+                // inactive is reported as no data found.
+                if (await _context.Books.CountAsync(p => p.IsValid == true && p.BookType == BookType && p.IsActive == true) > 0)
                 {
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.Data = JsonConvert.SerializeObject(await _context.Books
@@ -258,6 +261,7 @@ namespace FenriLor.Books
             string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive,
             long registrationId, int BookType)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The ISBN check here only looks at valid books other than this one. It uses the
@@ -298,9 +302,7 @@ namespace FenriLor.Books
                         response.IsExclusive = isExclusive;
 
                         response.ModifiedBy = registrationId;
-                        // This stamp uses local server time, while Add, Delete and MapFileUrl use
-                        // UTC.
-                        response.ModifiedDate = DateTime.Now;
+                        response.ModifiedDate = DateTime.UtcNow;
 
                         _context.Update(response);
 
@@ -378,6 +380,7 @@ namespace FenriLor.Books
 
         public async Task<string> MapFileUrl(long Id, string FileUrl,string fileName)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // FindAsync does not check IsValid, so file links can still be attached to a
@@ -427,8 +430,8 @@ namespace FenriLor.Books
         {
             try
             {
-                // A non-blank search returns every match, ordered by name and without Skip/Take.
-                // Only a blank search goes through the paged branch below.
+                // A non-blank search returns one page of the matches, ordered by name. A blank
+                // search goes through the branch below.
                 if (!string.IsNullOrWhiteSpace(SearchText))
                 {
                     if (string.IsNullOrWhiteSpace(SearchText))
@@ -461,6 +464,8 @@ namespace FenriLor.Books
               p.authors.Name.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.authors.Name.ToLower())
               || p.subjects.SubjectName.ToLower().Contains(hasSearchText ? SearchText.ToLower() : p.subjects.SubjectName.ToLower())
               )).OrderBy(p => p.Name)
+              .Skip((PageNumber - 1) * PageSize)
+              .Take(PageSize)
                .ToListAsync(), new JsonSerializerSettings()
                {
                    ReferenceLoopHandling = ReferenceLoopHandling.Ignore

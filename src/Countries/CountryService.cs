@@ -21,7 +21,7 @@ namespace FenriLor.Countries
 
     /// <summary>
     /// Serves the country reference data with the same response conventions as the currency
-    /// service. Each result is the shared ResponseModel serialized to a JSON string.
+    /// service. Each result is a ResponseModel serialized to a JSON string.
     /// </summary>
     public class CountryService : ICountries
     {
@@ -31,10 +31,10 @@ namespace FenriLor.Countries
         private readonly IEmailService _EmailService;
         private WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// One instance per service object, filled in by each method before it is serialized and
+        /// A new instance for each call, filled in by the method before it is serialized and
         /// returned.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         #endregion
 
         #region Constructor
@@ -54,6 +54,7 @@ namespace FenriLor.Countries
         /// </summary>
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             if (await _context.Countries.CountAsync() <= 0)
             {
                 ResponseMessage.IsSuccess = false;
@@ -77,6 +78,7 @@ namespace FenriLor.Countries
         /// </summary>
         public async Task<string> Delete(long Id)
         {
+            ResponseMessage = new ResponseModel();
             if (!await _context.Countries.AnyAsync(p => p.CountryId == Id))
             {
                 ResponseMessage.IsSuccess = false;
@@ -119,6 +121,7 @@ namespace FenriLor.Countries
         /// </summary>
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             Countries CountryData = await _context.Countries.FindAsync(Id);
             if (CountryData != null)
             {
@@ -141,6 +144,7 @@ namespace FenriLor.Countries
         /// </summary>
         public async Task<string> Update(long Id, string Name)
         {
+            ResponseMessage = new ResponseModel();
             if (await _context.Countries.AnyAsync(p => p.CountryName == Name && p.CountryId != Id))
             {
                 ResponseMessage.IsSuccess = false;
@@ -183,6 +187,7 @@ namespace FenriLor.Countries
         /// </summary>
         public async Task<string> Add(string Name)
         {
+            ResponseMessage = new ResponseModel();
             if (await _context.Countries.AnyAsync(p => p.CountryName == Name))
             {
                 ResponseMessage.IsSuccess = false;

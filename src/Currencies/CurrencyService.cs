@@ -20,7 +20,7 @@ namespace FenriLor.Currencies
     using Currencies = ZenviVexAdminModels.DatabaseModels.Currencies;
 
     /// <summary>
-    /// Serves the currency reference data. Every method returns the shared ResponseModel serialized
+    /// Serves the currency reference data. Every method returns a ResponseModel serialized
     /// to a JSON string. Success and failure are signalled by IsSuccess plus a message, not by
     /// exceptions.
     /// </summary>
@@ -32,10 +32,10 @@ namespace FenriLor.Currencies
         private readonly IEmailService _EmailService;
         private WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// One instance per service object, filled in by each method before it is serialized and
+        /// A new instance for each call, filled in by the method before it is serialized and
         /// returned.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         #endregion
 
         #region Constructor
@@ -55,6 +55,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             if (_context.Currencies.Count() <= 0)
             {
                 ResponseMessage.IsSuccess = false;
@@ -78,6 +79,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> Delete(long Id)
         {
+            ResponseMessage = new ResponseModel();
             if (!await _context.Currencies.AnyAsync(p => p.CurrencyId == Id))
             {
                 ResponseMessage.IsSuccess = false;
@@ -123,6 +125,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             Currencies CurrencyData = await _context.Currencies.FindAsync(Id);
             if (CurrencyData != null)
             {
@@ -143,6 +146,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> GetCurrencyIdByName(string currencyName)
         {
+            ResponseMessage = new ResponseModel();
             // FirstOrDefaultAsync yields 0 when no row matches. The check below therefore treats
             // Id 0 as "not found", which means a stored Id of 0 would be unreachable here.
             long CurrencyId = await (_context.Currencies.Where(p => p.CurrencyName == currencyName || p.CurrencyIcon == currencyName).Select(p => p.CurrencyId)).FirstOrDefaultAsync();
@@ -166,6 +170,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> Update(long Id, string Name,string symbol)
         {
+            ResponseMessage = new ResponseModel();
             // Excludes the row being edited, so saving a currency with its own unchanged name is
             // not refused as a duplicate.
             if (await _context.Currencies.AnyAsync(p => p.CurrencyName == Name && p.CurrencyId != Id))
@@ -212,6 +217,7 @@ namespace FenriLor.Currencies
         /// </summary>
         public async Task<string> Add(string Name,string symbol)
         {
+            ResponseMessage = new ResponseModel();
             if (await _context.Currencies.AnyAsync(p => p.CurrencyName == Name || p.CurrencyIcon == symbol))
             {
                 ResponseMessage.IsSuccess = false;

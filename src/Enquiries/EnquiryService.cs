@@ -31,7 +31,7 @@ namespace FenriLor.Enquiries
     private SmtpOptions SmtpOptions { get; }
 
     private WebLinkConfiguration Weblinks { get; }
-    private readonly ResponseModel ResponseMessage = new ResponseModel();
+    private ResponseModel ResponseMessage = new ResponseModel();
     #endregion 
 
     #region Constructor
@@ -52,6 +52,7 @@ namespace FenriLor.Enquiries
     /// <returns>string</returns>
     public async Task<string> Add(string Name, string Email, string Mobile, string Description, int TypeOfEnquiry = 1)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         ZenviVexAdminModels.DatabaseModels.Enquiries response = new ZenviVexAdminModels.DatabaseModels.Enquiries()
@@ -114,6 +115,7 @@ namespace FenriLor.Enquiries
     /// <returns>Json result message</returns>
     public async Task<string> List(int TypeOfEnquiry = 1)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // Filters on both validity and type; an unknown type returns NoDataFound.
@@ -145,6 +147,7 @@ namespace FenriLor.Enquiries
     public async Task<string> SendInvitation(string FirstName,string LastName,string Email,string Mobile,
       string AttachementPath)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         ForgotPasswordEmailSendModel User = new ForgotPasswordEmailSendModel()

@@ -20,10 +20,9 @@ namespace FenriLor.ExcelLog
     private readonly IEmailService _EmailService;
 
     /// <summary>
-    /// Shared across calls on this instance; fields left from an earlier call stay in later
-    /// results.
+    /// Made anew by each call, so no field of an earlier call's answer stays in a later one.
     /// </summary>
-    private readonly ResponseModel ResponseMessage = new ResponseModel();
+    private ResponseModel ResponseMessage = new ResponseModel();
     #endregion 
 
     #region Constructor
@@ -41,6 +40,7 @@ namespace FenriLor.ExcelLog
     /// <returns>string</returns>
     public async Task<string> Add(string name, long registrationId)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // Only the name and uploader are set here; totals and the completion date are filled in
@@ -80,6 +80,7 @@ namespace FenriLor.ExcelLog
     /// <returns>string</returns>
     public async Task<string> AddDetailLog(long ExcelId, string ItemName, string ItemCode, string Remark)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         ExcelDetailLog ExcelDetailLog = new ExcelDetailLog()
@@ -118,6 +119,7 @@ namespace FenriLor.ExcelLog
     public async Task<string> Update(long ExcelId, int ExcelTotalRecords,int RecordsSkipped,
       int RecordsInserted, DateTime? CompleteDate)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // Synchronous Find; the entity is then changed in place and saved.

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 namespace FenriLor.Journals
 {
   /// <summary>
-  /// Journal service. Every method returns the shared ResponseModel serialized as a JSON string, so
+  /// Journal service. Every method returns a ResponseModel serialized as a JSON string, so
   /// callers read IsSuccess, not exceptions, for expected outcomes such as duplicates or missing
   /// rows.
   /// </summary>
@@ -32,10 +32,10 @@ namespace FenriLor.Journals
       get;
     }
     /// <summary>
-    /// One instance per service object. Each method sets only the fields it needs, so Data or
-    /// messages set by an earlier call on the same instance stay in the returned JSON.
+    /// A new instance for each call. Each method sets only the fields it needs; Data or messages
+    /// set by an earlier call on the same service object do not reach the returned JSON.
     /// </summary>
-    private readonly ResponseModel ResponseMessage = new ResponseModel();
+    private ResponseModel ResponseMessage = new ResponseModel();
     #endregion 
 
     #region Constructor
@@ -56,6 +56,7 @@ namespace FenriLor.Journals
     public async Task<string> Add(string title, long publicationId, long countryId, string description, string websiteLink,
       string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // A title is unique only within a publication; the same title under another publication is
@@ -118,6 +119,7 @@ namespace FenriLor.Journals
     /// <returns>Json result message</returns>
     public async Task<string> Delete(long Id, long registrationId)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // The existence check covers rows already soft-deleted, so deleting one again succeeds and
@@ -171,6 +173,7 @@ namespace FenriLor.Journals
     /// <returns>Json result message</returns>
     public async Task<string> GetDataById(long Id)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // No IsValid filter here, so soft-deleted journals are still returned by id.
@@ -201,6 +204,7 @@ namespace FenriLor.Journals
     /// <returns>Json result message</returns>
     public async Task<string> List()
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // Only valid rows count; when none exist the result is a failure with NoDataFound rather
@@ -234,6 +238,7 @@ namespace FenriLor.Journals
     public async Task<string> Update(long Id, string title, long publicationId, long countryId, string description, string websiteLink,
       string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
     {
+      this.ResponseMessage = new ResponseModel();
       try
       {
         // Same uniqueness rule as Add, excluding the journal being edited so it can keep its own
@@ -261,7 +266,7 @@ namespace FenriLor.Journals
             response.MetaTags = metaTags;
             response.IsActive = isActive;
             response.ModifiedBy = registrationId;
-            response.ModifiedDate = System.DateTime.Now;
+            response.ModifiedDate = System.DateTime.UtcNow;
             _context.Update(response);
             if (Convert.ToBoolean(await _context.SaveChangesAsync()))
             {

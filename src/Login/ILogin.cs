@@ -17,7 +17,8 @@ namespace FenriLor.Login
         string SetPassword(string Password, Guid ID);
         bool CheckResetLinkAvailabitity(Guid Id);
         /// <summary>
-        /// LoginUserID is the user performing the action.
+        /// LoginUserID is the user performing the action. On success, Data holds the new user's
+        /// generated password, for the admin to hand on.
         /// </summary>
         string AddUser(string Name, string Email, string Mobile, int RoleId, long LoginUserID);
         string UpdateUser(string Name, string Email, string Mobile, int RoleId, long LoginUserID, long RegistrationId);

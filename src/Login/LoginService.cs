@@ -19,7 +19,7 @@ namespace FenriLor.Login
         private readonly DatabaseContext _context;
         private readonly IEncrypDecrypt _Encrypt;
         private readonly IEmailService _EmailService;
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         private WebLinkConfiguration Weblinks { get; }
         public LoginService(DatabaseContext DatabaseContext, IEncrypDecrypt Encrypt, IEmailService EmailService, IOptions<WebLinkConfiguration> Weblinks)
         {
@@ -32,7 +32,8 @@ namespace FenriLor.Login
 
         public string Login(string EmailId, string Password)
         {
-            var result = _context.Registrations.FirstOrDefault(p => p.Email == EmailId && p.Password == _Encrypt.Encrypt(Password));
+            ResponseMessage = new ResponseModel();
+            var result = _context.Registrations.FirstOrDefault(p => p.Email == EmailId && p.Password == _Encrypt.Encrypt(Password) && p.IsValid == true);
             if (result != null)
             {
                 ResponseMessage.IsSuccess = true;
@@ -48,6 +49,7 @@ namespace FenriLor.Login
 
         public string ChangePassword(string OldPassword, string NewPassword, long RegistrationID)
         {
+            ResponseMessage = new ResponseModel();
             var result = _context.Registrations.Find(RegistrationID);
             if (_Encrypt.Decrypt(result.Password) == OldPassword)
             {
@@ -61,7 +63,7 @@ namespace FenriLor.Login
                 else
                 {
                     ResponseMessage.IsSuccess = false;
-                    ResponseMessage.ErrorMessage = Messages.ChangeMessage.Replace("@Type", "Password");
+                    ResponseMessage.ErrorMessage = Messages.DataNotUpdated.Replace("@Type", "Password");
                 }
             }
             else
@@ -74,6 +76,7 @@ namespace FenriLor.Login
 
         public string ResetPassword(string EmailId)
         {
+            ResponseMessage = new ResponseModel();
             if (_context.Registrations.Any(p => p.Email == EmailId))
             {
                 var rgRow = _context.Registrations.FirstOrDefault(p => p.Email == EmailId);
@@ -91,7 +94,7 @@ namespace FenriLor.Login
                         Email = rgRow.Email,
                         Link = $"{Weblinks.WebsiteLink}Accounts/SetPassword/{reLink.ResetPasswodID}",
                     };
-                    _EmailService.SendForgotPasswordEmailAsync(sendmodel);
+                    _EmailService.SendForgotPasswordEmailAsync(sendmodel).GetAwaiter().GetResult();
                     ResponseMessage.IsSuccess = true;
                     ResponseMessage.SuccessMessage = Messages.ResetSentEmail;
                 }
@@ -122,6 +125,7 @@ namespace FenriLor.Login
 
         public string SetPassword(string Password, Guid ID)
         {
+            ResponseMessage = new ResponseModel();
             if (_context.ResetPasswordLinks.Any(p => p.ResetPasswodID == ID))
             {
                 var pwdLink = _context.ResetPasswordLinks.FirstOrDefault(p => p.ResetPasswodID == ID);
@@ -173,6 +177,7 @@ namespace FenriLor.Login
 
         public string AddUser(string Name, string Email, string Mobile, int RoleId, long LoginUserID)
         {
+            ResponseMessage = new ResponseModel();
             if (_context.Registrations.Any(p => p.Email == Email))
             {
                 ResponseMessage.IsSuccess = false;
@@ -197,6 +202,7 @@ namespace FenriLor.Login
                 if (Convert.ToBoolean(_context.SaveChanges()))
                 {
                     ResponseMessage.IsSuccess = true;
+                    ResponseMessage.Data = JsonConvert.SerializeObject(AutoGenPassword);
                     ResponseMessage.SuccessMessage = Messages.DataAdded.Replace("@Type", "User");
                 }
                 else
@@ -210,6 +216,7 @@ namespace FenriLor.Login
 
         public string UpdateUser(string Name, string Email, string Mobile, int RoleId, long LoginUserID, long RegistrationId)
         {
+            ResponseMessage = new ResponseModel();
             if (_context.Registrations.Any(p => p.Email == Email && p.RegistrationID != RegistrationId))
             {
                 ResponseMessage.IsSuccess = false;
@@ -250,6 +257,7 @@ namespace FenriLor.Login
 
         public string GetUserById(long RegistrationId)
         {
+            ResponseMessage = new ResponseModel();
             var model = _context.Registrations.Find(RegistrationId);
             if (model != null)
             {
@@ -266,6 +274,7 @@ namespace FenriLor.Login
 
         public string DeleteUser(long LoginUserId, long RegistrationID)
         {
+            ResponseMessage = new ResponseModel();
             if (_context.Registrations.Any(p => p.RegistrationID == RegistrationID) == false)
             {
                 ResponseMessage.IsSuccess = false;
@@ -303,6 +312,7 @@ namespace FenriLor.Login
 
         public string ListOfSubUser()
         {
+            ResponseMessage = new ResponseModel();
             var NotIncludeList = new int[] { 1, 3 };
             if (_context.Registrations.Count(p => p.IsValid == true && !NotIncludeList.Contains(p.UserType)) > 0)
             {

@@ -26,10 +26,10 @@ namespace FenriLor.Publications
         private readonly IEmailService _EmailService;
         private WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// One ResponseModel is reused by every call on this instance. Fields set by an earlier
-        /// call, such as Data or a message, stay in place unless the next call overwrites them.
+        /// Each call starts with a new ResponseModel, so fields set by an earlier call on this
+        /// instance, such as Data or a message, do not stay in place.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         public PublicationService(DatabaseContext DatabaseContext, IEncrypDecrypt Encrypt, IEmailService EmailService, IOptions<WebLinkConfiguration> Weblinks)
         {
             _context = DatabaseContext;
@@ -44,6 +44,7 @@ namespace FenriLor.Publications
         /// </summary>
         public async Task<string> Delete(long Id, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // find whether data exists
@@ -94,6 +95,7 @@ namespace FenriLor.Publications
 
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The lookup is by key only, so a soft-deleted publication is still returned here.
@@ -121,6 +123,7 @@ namespace FenriLor.Publications
         /// </summary>
         public async Task<string> GetPublicationIdByName(string pubName)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // If more than one row shares the name, the one returned is whichever the query
@@ -145,6 +148,7 @@ namespace FenriLor.Publications
         }
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // Runs a count query and then a separate list query. An empty set gives IsSuccess
@@ -172,6 +176,7 @@ namespace FenriLor.Publications
         /// </summary>
         public async Task<string> Add(string name, string imageAlt, string description, int establishmentYear, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId )
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // Checking and then inserting are two separate round trips. Two concurrent adds
@@ -226,6 +231,7 @@ namespace FenriLor.Publications
         public async Task<string> Update(long Id, string name, string imageAlt, string description, int establishmentYear, string metaTitle, string metaKeywords, string metaDescription,
             string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The row being updated is excluded by its own id, so saving a record under its
@@ -253,9 +259,7 @@ namespace FenriLor.Publications
                         response.MetaTags = metaTags;
                         response.IsActive = isActive;
                         response.ModifiedBy = registrationId;
-                        // Local time is stored here, while Delete and MapFileUrl store UtcNow.
-                        // Mixed rows in ModifiedDate therefore do not share a clock.
-                        response.ModifiedDate = DateTime.Now;
+                        response.ModifiedDate = DateTime.UtcNow;
                         // Update marks every property as modified, so all columns are written, not
                         // only the ones assigned above.
                         _context.Update(response);
@@ -290,6 +294,7 @@ namespace FenriLor.Publications
         /// </summary>
         public async Task<string> MapFileUrl(long Id, string FileUrl)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 ZenviVexAdminModels.DatabaseModels.Publications response = await _context.Publications.FindAsync(Id);

@@ -19,20 +19,21 @@ namespace FenriLor.Publishers
     {
         private readonly DatabaseContext _context;
         /// <summary>
-        /// A single response object is kept per service instance, and each method only sets the
-        /// fields its own branch needs.
+        /// Each call starts with a new response object, and each method only sets the fields its
+        /// own branch needs.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         public PublishersService(DatabaseContext DatabaseContext)
         {
             _context = DatabaseContext;
         }
         public async Task<string> Add(long publicationId, long countryId, string description, string websiteLink, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
-                //Duplicate Check for Publication
-                if (await _context.Publishers.AnyAsync(p => p.PublicationId == publicationId))
+                //Duplicate Check for Publication and Country
+                if (await _context.Publishers.AnyAsync(p => p.PublicationId == publicationId && p.CountryId == countryId && p.IsValid == true))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Publisher");
@@ -86,6 +87,7 @@ namespace FenriLor.Publishers
         /// </summary>
         public async Task<string> Delete(long Id, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 //Existence Check
@@ -134,6 +136,7 @@ namespace FenriLor.Publishers
         /// </summary>
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // FindAsync ignores IsValid, so a soft-deleted publisher is still returned by id.
@@ -157,6 +160,7 @@ namespace FenriLor.Publishers
         }
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // Counts only rows with IsValid true, so a table holding only soft-deleted
@@ -187,10 +191,11 @@ namespace FenriLor.Publishers
         /// </summary>
         public async Task<string> Update(long Id, long publicationId, long countryId, string description, string websiteLink, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
-                //Duplicate Check for Publication
-                if (await _context.Publishers.AnyAsync(p => p.PublicationId == publicationId && p.PublishersId != Id))
+                //Duplicate Check for Publication and Country
+                if (await _context.Publishers.AnyAsync(p => p.PublicationId == publicationId && p.CountryId == countryId && p.IsValid == true && p.PublishersId != Id))
                 {
                     ResponseMessage.IsSuccess = false;
                     ResponseMessage.ErrorMessage = Messages.AlreadyExists.Replace("@Type", "Publisher");
@@ -210,7 +215,7 @@ namespace FenriLor.Publishers
                         response.MetaTags = metaTags;
                         response.IsActive = isActive;
                         response.ModifiedBy = registrationId;
-                        response.ModifiedDate = DateTime.Now;
+                        response.ModifiedDate = DateTime.UtcNow;
                         _context.Update(response);
 
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))

@@ -20,10 +20,10 @@ namespace FenriLor.Subjects
         private readonly IEmailService _EmailService;
         private ZenviVexAdminModels.UtilityModel.WebLinkConfiguration Weblinks { get; }
         /// <summary>
-        /// This one instance serves every call on the service, so a field set by an earlier call
-        /// (such as Data or ErrorMessage) stays in the JSON until a later call overwrites it.
+        /// Each call on the service starts with a new instance, so a field set by an earlier call
+        /// (such as Data or ErrorMessage) does not stay in the JSON.
         /// </summary>
-        private readonly ResponseModel ResponseMessage = new ResponseModel();
+        private ResponseModel ResponseMessage = new ResponseModel();
         public SubjectsService(DatabaseContext DatabaseContext, IEncrypDecrypt Encrypt, IEmailService EmailService, IOptions<ZenviVexAdminModels.UtilityModel.WebLinkConfiguration> Weblinks)
         {
             _context = DatabaseContext;
@@ -34,6 +34,7 @@ namespace FenriLor.Subjects
 
         public async Task<string> Add(string name, string imageAlt, string description, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The name check covers every row, soft-deleted ones included, so a deleted
@@ -90,6 +91,7 @@ namespace FenriLor.Subjects
         /// </summary>
         public async Task<string> Delete(long Id, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The existence check and FindAsync are separate steps. The null branch below
@@ -139,6 +141,7 @@ namespace FenriLor.Subjects
         }
         public async Task<string> GetDataById(long Id)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // Soft-deleted rows are returned here as well, because IsValid is not checked.
@@ -162,6 +165,7 @@ namespace FenriLor.Subjects
         }
         public async Task<string> GetSubjectIdByName(string subject)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // SubjectId is a long, so FirstOrDefaultAsync yields 0 when no name matches.
@@ -188,6 +192,7 @@ namespace FenriLor.Subjects
         }
         public async Task<string> List()
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The count and the list are two queries. A row changed between them can make the
@@ -218,6 +223,7 @@ namespace FenriLor.Subjects
         /// </summary>
         public async Task<string> MapFileUrl(long Id, string FileUrl)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 var response = await _context.Subjects.FindAsync(Id);
@@ -254,6 +260,7 @@ namespace FenriLor.Subjects
 
         public async Task<string> Update(long Id, string name, string imageAlt, string description, string metaTitle, string metaKeywords, string metaDescription, string metaTags, bool isActive, long registrationId)
         {
+            ResponseMessage = new ResponseModel();
             try
             {
                 // The record's own id is excluded, so saving a subject under its current name is
@@ -279,7 +286,7 @@ namespace FenriLor.Subjects
                         response.MetaTags = metaTags;
                         response.IsActive = isActive;
                         response.ModifiedBy = registrationId;
-                        response.ModifiedDate = DateTime.Now;
+                        response.ModifiedDate = DateTime.UtcNow;
                         _context.Update(response);
                         if (Convert.ToBoolean(await _context.SaveChangesAsync()))
                         {

@@ -254,10 +254,11 @@ namespace FenriLor.Website
         }
         public async Task<string> GetCartList(string Ids)
         {
-            // Ids must be a comma-separated list of integers; a null string, an empty entry (as in
-            // "3,,5") or a non-numeric entry throws before any query runs. Duplicate ids such as
-            // "4,4" still return that book only once, because the filter is a set membership test.
-            long[] ListOfId = Array.ConvertAll(Ids.Split(","), long.Parse);
+            // Ids must be a comma-separated list of integers; empty entries are skipped, so an empty
+            // cart "" gives an empty list, while a null string or a non-numeric entry throws before
+            // any query runs. Duplicate ids such as "4,4" still return that book only once, because
+            // the filter is a set membership test.
+            long[] ListOfId = Array.ConvertAll(Ids.Split(",", StringSplitOptions.RemoveEmptyEntries), long.Parse);
             // Unlike the other lookups, the cart ignores BookType, so books of every type are
             // returned; ids that are inactive, invalid or unknown are silently dropped rather than
             // reported.

@@ -89,10 +89,12 @@ namespace FenriLor.Tests
             await Book("Gora", "978-333", tagore, publication, subject, currency);
             await Book("Hidden", "978-444", tagore, publication, poetry, currency, flags: "inactive");
             await Book("Other Type", "978-555", tagore, publication, poetry, currency, bookType: 2);
-            async Task<string[]> Search(string text) => Names(JArray.Parse((await Books.LoadFrontEndDataWithPagination(text, 1, 1, 1)).Item1));
+            async Task<string[]> Search(string text, int page = 1) => Names(JArray.Parse((await Books.LoadFrontEndDataWithPagination(text, page, 1, 1)).Item1));
             Assert.Equal(new[] { "Godaan" }, await Search("godaan"));
             Assert.Equal(new[] { "Gitanjali" }, await Search("222"));
-            Assert.Equal(new[] { "Gitanjali", "Gora" }, await Search("TAGORE"));
+            Assert.Equal(new[] { "Gitanjali" }, await Search("TAGORE"));
+            Assert.Equal(new[] { "Gora" }, await Search("TAGORE", 2));
+            Assert.Equal(2, (await Books.LoadFrontEndDataWithPagination("TAGORE", 1, 1, 1)).Item2);
             Assert.Equal(new[] { "Gitanjali" }, await Search("poetry"));
             var blank = await Books.LoadFrontEndDataWithPagination(" ", 2, 2, 1);
             Assert.Equal(new[] { "Gora" }, Names(JArray.Parse(blank.Item1)));

@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
+using FenriLor.Subjects;
 using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace FenriLor.Tests
@@ -85,6 +88,7 @@ namespace FenriLor.Tests
             Assert.Equal("History", (string)Ok(await Subjects.GetDataById(id))["SubjectName"]);
             Assert.Equal(id, (long)Ok(await Subjects.GetSubjectIdByName("History")));
             Assert.Equal("World History", (string)Ok(await Subjects.Update(id, "World History", "alt", "", "", "", "", "", true, 2))["SubjectName"]);
+            Assert.InRange(Context.Subjects.AsNoTracking().Single().ModifiedDate.Value, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
             Ok(await Subjects.MapFileUrl(id, "Img/History.JPG"));
             Assert.Equal("img/history.jpg", Context.Subjects.AsNoTracking().Single().Image);
             Ok(await Subjects.Delete(id, 2));
@@ -104,6 +108,17 @@ namespace FenriLor.Tests
             Refused(await Subjects.GetSubjectIdByName("X"), "Subject not found.");
             Refused(await Subjects.Delete(9, 1), "Subject not found.");
             Refused(await Subjects.MapFileUrl(9, "x.png"), "Subject not found.");
+        }
+
+        [Fact]
+        public async Task AnAnswerCarriesNothingFromAnEarlierCall()
+        {
+            SubjectsService subjects = Subjects;
+            Ok(await subjects.Add("History", "", "", "", "", "", "", true, 1));
+            JObject answer = JObject.Parse(await subjects.GetDataById(9));
+            Assert.Equal((false, null, null), ((bool)answer["IsSuccess"], (string)answer["SuccessMessage"], (string)answer["Data"]));
+            answer = JObject.Parse(await subjects.List());
+            Assert.Equal((true, null, null), ((bool)answer["IsSuccess"], (string)answer["SuccessMessage"], (string)answer["ErrorMessage"]));
         }
     }
 

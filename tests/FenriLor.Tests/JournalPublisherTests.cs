@@ -68,16 +68,21 @@ namespace FenriLor.Tests
         }
 
         [Fact]
-        public async Task OnePublisherPerPublicationAndUnknownIdsAreRefused()
+        public async Task OnePublisherPerPublicationAndCountryAndUnknownIdsAreRefused()
         {
             long country = await Country("India");
+            long nepal = await Country("Nepal");
             long rupa = await Publication("Rupa");
             long penguin = await Publication("Penguin");
             long id = (long)Ok(await Add(rupa, country))["PublishersId"];
             await Add(penguin, country);
             Refused(await Add(rupa, country), "Publisher already exists.");
+            long inNepal = (long)Ok(await Add(rupa, nepal))["PublishersId"];
             Ok(await Update(id, rupa, country));
             Refused(await Update(id, penguin, country), "Publisher already exists.");
+            Ok(await Update(inNepal, penguin, nepal));
+            Ok(await Publishers.Delete(id, 2));
+            Ok(await Add(rupa, country));
             Refused(await Update(99, await Publication("Orient"), country), "Publisher not found.");
             Refused(await Publishers.GetDataById(99), "Publisher not found.");
             Refused(await Publishers.Delete(99, 1), "Publisher not found.");

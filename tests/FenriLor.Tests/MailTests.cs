@@ -40,9 +40,9 @@ namespace FenriLor.Tests
     {
         private async Task<(long, string)> User(string email, int roleId = 2)
         {
-            Ok(Login.AddUser("Meera", email, "9800000000", roleId, 1));
+            string password = (string)Ok(Login.AddUser("Meera", email, "9800000000", roleId, 1));
             var user = await Context.Registrations.AsNoTracking().SingleAsync(p => p.Email == email);
-            return (user.RegistrationID, Encrypt.Decrypt(user.Password));
+            return (user.RegistrationID, password);
         }
 
         [Fact]
@@ -86,13 +86,14 @@ namespace FenriLor.Tests
         [Fact]
         public async Task ManageAdminUsers()
         {
-            var (id, _) = await User("meera@site.test");
+            var (id, password) = await User("meera@site.test");
             Assert.Equal("meera@site.test", (string)Ok(Login.ListOfSubUser()).Single()["Email"]);
             Ok(Login.UpdateUser("Meera Nair", "meera@site.test", "9822222222", 4, 1, id));
             Assert.Equal("Meera Nair", (string)Ok(Login.GetUserById(id))["Name"]);
             Ok(Login.DeleteUser(1, id));
             Assert.False(Context.Registrations.AsNoTracking().Single().IsValid);
             Refused(Login.ListOfSubUser(), "No User found.");
+            Refused(Login.Login("meera@site.test", password), "The email or password is wrong.");
         }
 
         [Fact]

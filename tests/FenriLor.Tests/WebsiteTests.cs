@@ -76,6 +76,7 @@ namespace FenriLor.Tests
             JToken cart = Ok(await Website.GetCartList($"{godaan},{other},{hidden},999"));
             Assert.Equal(new[] { "Godaan", "Other Type" }, Names(cart).OrderBy(p => p));
             Assert.Equal("INR", (string)cart[0]["currencies"]["CurrencyIcon"]);
+            Assert.Empty(Ok(await Website.GetCartList("")));
         }
     }
 }
