@@ -202,8 +202,7 @@ namespace FenriLor.Subjects
                     ResponseMessage.IsSuccess = true;
                     // Only IsValid rows are listed. IsActive is not filtered, so inactive subjects
                     // still appear.
-                    var list = await _context.Subjects.Where(p => p.IsValid == true).ToListAsync();
-                    ResponseMessage.Data = JsonConvert.SerializeObject(list);
+                    ResponseMessage.Data = JsonConvert.SerializeObject(await _context.Subjects.Where(p => p.IsValid == true).ToListAsync());
                 }
                 else
                 {
