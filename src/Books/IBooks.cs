@@ -34,8 +34,7 @@ namespace FenriLor.Books
             string metaKeywords, string metaDescription, string metaTags,
             bool isActive, long registrationId,int BookType);
         /// <summary>
-        /// Returns the page as a JSON string with an int, which is likely the total row count used
-        /// for paging.
+        /// Returns the page as a JSON string with the total number of matching rows, for paging.
         /// </summary>
         Task<Tuple<string,int>> LoadZenviVexsList(string SearchText, int PageNumber,
             int PageSize, string OrderBy, string OrderDir);
